@@ -218,8 +218,7 @@ public class script : MonoBehaviour
         string hostToCheck1 = "google.fr";
         string hostToCheck2 = "media-server.example";
 
-        // Each ping overwrites the flag, so the overall verdict follows the media server result
-        // alone; the internet result only sets its own label.
+        // The overall verdict is OK only when both the internet and the media server answer.
         Boolean is_conected = false;
 
         if (PingHost(hostToCheck1))
@@ -241,7 +240,6 @@ public class script : MonoBehaviour
         {
             Text_result_media.text = "OK";
             Text_result_media.color = Color.green;
-            is_conected = true;
 
         }
         else

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,9 +15,10 @@ public class PlayerTests
     /// <summary>
     /// The start screen first, then one for each command, each beginning with the command.
     /// </summary>
-    private static string[] Run(string commands, string download = "", string upload = "")
+    private static string[] Run(string commands, string download = "", string upload = "", string hosts = null)
     {
-        var start = new ProcessStartInfo("dotnet", "player.dll https://a.test/1 https://a.test/2")
+        var arguments = "player.dll https://a.test/1 https://a.test/2";
+        var start = new ProcessStartInfo(hosts == null ? "dotnet" : "unshare", hosts == null ? arguments : $"--mount sh -c \"mount --bind {hosts} /etc/hosts && exec dotnet {arguments}\"")
         {
             WorkingDirectory = AppContext.BaseDirectory.Replace("/tests/bin/", "/player/bin/"),
             RedirectStandardInput = true,
@@ -78,11 +80,20 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ConnectionTestFollowsTheMediaServer()
+    public void ConnectionTestLabelsEachHostAndNeedsBoth()
     {
         var screens = Run("tap bouton_go_debug\ntap Debug_open\ntap bouton_test_connection\n");
         Assert.Contains("  Text_result_internet \"Not OK\" " + Red, screens[3]);
         Assert.Contains("  Text_result_media \"Not OK\" " + Red, screens[3]);
+        Assert.Contains("resultat_NOTOK_connection", Panel(screens[3]));
+        Assert.DoesNotContain("resultat_OK_connection", Panel(screens[3]));
+
+        var hosts = Path.GetTempFileName();
+        File.WriteAllText(hosts, "127.0.0.1 localhost\n127.0.0.1 media-server.example\n");
+        screens = Run("tap bouton_go_debug\ntap Debug_open\ntap bouton_test_connection\n", hosts: hosts);
+        File.Delete(hosts);
+        Assert.Contains("  Text_result_internet \"Not OK\" " + Red, screens[3]);
+        Assert.Contains("  Text_result_media \"OK\" RGBA(0.000, 1.000, 0.000, 1.000)", screens[3]);
         Assert.Contains("resultat_NOTOK_connection", Panel(screens[3]));
         Assert.DoesNotContain("resultat_OK_connection", Panel(screens[3]));
     }
