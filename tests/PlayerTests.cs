@@ -17,13 +17,17 @@ public class PlayerTests
     /// </summary>
     private static string[] Run(string commands, string download = "", string upload = "", string hosts = null)
     {
-        var arguments = "player.dll https://a.test/1 https://a.test/2";
-        var start = new ProcessStartInfo(hosts == null ? "dotnet" : "unshare", hosts == null ? arguments : $"--mount sh -c \"mount --bind {hosts} /etc/hosts && exec dotnet {arguments}\"")
+        var start = new ProcessStartInfo("dotnet", "player.dll https://a.test/1 https://a.test/2")
         {
             WorkingDirectory = AppContext.BaseDirectory.Replace("/tests/bin/", "/player/bin/"),
             RedirectStandardInput = true,
             RedirectStandardOutput = true
         };
+        if (hosts != null)
+        {
+            start.Arguments = $"--mount sh -c \"mount --bind {hosts} /etc/hosts && exec dotnet {start.Arguments}\"";
+            start.FileName = "unshare";
+        }
         start.Environment["SPEEDTEST_DOWNLOAD"] = download;
         start.Environment["SPEEDTEST_UPLOAD"] = upload;
         using var player = Process.Start(start);
@@ -82,7 +86,8 @@ public class PlayerTests
     [Fact]
     public void ConnectionTestLabelsEachHostAndNeedsBoth()
     {
-        var screens = Run("tap bouton_go_debug\ntap Debug_open\ntap bouton_test_connection\n");
+        var commands = "tap bouton_go_debug\ntap Debug_open\ntap bouton_test_connection\n";
+        var screens = Run(commands);
         Assert.Contains("  Text_result_internet \"Not OK\" " + Red, screens[3]);
         Assert.Contains("  Text_result_media \"Not OK\" " + Red, screens[3]);
         Assert.Contains("resultat_NOTOK_connection", Panel(screens[3]));
@@ -90,7 +95,7 @@ public class PlayerTests
 
         var hosts = Path.GetTempFileName();
         File.WriteAllText(hosts, "127.0.0.1 localhost\n127.0.0.1 media-server.example\n");
-        screens = Run("tap bouton_go_debug\ntap Debug_open\ntap bouton_test_connection\n", hosts: hosts);
+        screens = Run(commands, hosts: hosts);
         File.Delete(hosts);
         Assert.Contains("  Text_result_internet \"Not OK\" " + Red, screens[3]);
         Assert.Contains("  Text_result_media \"OK\" RGBA(0.000, 1.000, 0.000, 1.000)", screens[3]);
