@@ -161,14 +161,14 @@ public class script : MonoBehaviour
     {
         if (Input.touchCount > 0)
         {
-            RaycastHit hit2D;
+            RaycastHit hit;
             // Physics.Raycast only hits 3D colliders, so the debug trigger needs a 3D collider
             // named exactly "Debug_open".
-            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.touches[0].position), out hit2D))
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.touches[0].position), out hit))
             {
-                if (hit2D.collider != null)
+                if (hit.collider != null)
                 {
-                    if (hit2D.transform.gameObject.name == "Debug_open")
+                    if (hit.transform.gameObject.name == "Debug_open")
                     {
                         fond.SetActive(true);
                         bouton_go_debug.SetActive(false);
